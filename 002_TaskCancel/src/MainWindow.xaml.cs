@@ -21,16 +21,16 @@ namespace TaskCancel
             InitializeComponent();
         }
 
-        public double NumberAdd(int j)
+        public double NumberAdd(int j, CancellationToken token)
         {
             double d = 1;
             // The loop runs i from 1 to 99,999,999.
             for (int i = 1; i < 100000000; i++)
             {
-                // Throwing with the same token that was cancelled makes the task end as Canceled
+                // Throwing with the token the task was started with makes it end as Canceled
                 // instead of Faulted, so the "canceled" continuation runs rather than the result
                 // one.
-                ts.Token.ThrowIfCancellationRequested();
+                token.ThrowIfCancellationRequested();
                 d += j * i;
             }
             return d;
@@ -41,6 +41,7 @@ namespace TaskCancel
             // A fresh source for each start, since a cancelled source stays cancelled; Cancel then
             // affects only the latest batch.
             ts = new CancellationTokenSource();
+            var token = ts.Token;
             textBlock1.Text = "";
             label1.Content = "Time: ";
 
@@ -58,7 +59,7 @@ namespace TaskCancel
                 int j = n;
                 // Passing the token to StartNew lets a task that has not begun yet end as Canceled
                 // without running; one already running stops only at the check inside NumberAdd.
-                Task<double> compute = Task.Factory.StartNew(() => NumberAdd(j), ts.Token);
+                Task<double> compute = Task.Factory.StartNew(() => NumberAdd(j, token), token);
 
                 Taskslist.Add(compute);
 
