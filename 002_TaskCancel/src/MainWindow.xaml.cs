@@ -50,7 +50,7 @@ namespace TaskCancel
             List<Task> Taskslist = new List<Task>();
 
             // Continuations run on this scheduler so they may touch textBlock1 and label1.
-            var UITask = TaskScheduler.FromCurrentSynchronizationContext();
+            var UIScheduler = TaskScheduler.FromCurrentSynchronizationContext();
 
             for (int n = 2; n < 20; n++)
             {
@@ -71,13 +71,13 @@ namespace TaskCancel
                                                     },
                                               CancellationToken.None,
                                               TaskContinuationOptions.OnlyOnRanToCompletion,
-                                              UITask);
+                                              UIScheduler);
 
                 Task<string> ShowTask2 = compute.ContinueWith(
                                                     resultTask => textBlock1.Text += j.ToString() + " canceled" + Environment.NewLine,
                                               CancellationToken.None,
                                               TaskContinuationOptions.OnlyOnCanceled,
-                                              UITask);
+                                              UIScheduler);
 
             }
 
@@ -88,7 +88,7 @@ namespace TaskCancel
                label1.Content += elapsedMs.ToString(); },
                CancellationToken.None,
                TaskContinuationOptions.None,
-               UITask
+               UIScheduler
                );
         }
 
