@@ -73,7 +73,7 @@ namespace TaskCancel
                                               TaskContinuationOptions.OnlyOnRanToCompletion,
                                               UIScheduler);
 
-                Task<string> ShowTask2 = compute.ContinueWith(
+                Task<string> ShowCanceledTask = compute.ContinueWith(
                                                     resultTask => textBlock1.Text += j.ToString() + " canceled" + Environment.NewLine,
                                               CancellationToken.None,
                                               TaskContinuationOptions.OnlyOnCanceled,
