@@ -66,8 +66,7 @@ namespace TaskCancel
                 Task<string> ShowTask = compute.ContinueWith(
                                                     resultTask =>
                                                     {
-                                                        var text = textBlock1.Text += j.ToString() + " - " + compute.Result.ToString() + Environment.NewLine;
-                                                        return text;
+                                                        return textBlock1.Text += j.ToString() + " - " + compute.Result.ToString() + Environment.NewLine;
                                                     },
                                               CancellationToken.None,
                                               TaskContinuationOptions.OnlyOnRanToCompletion,
